@@ -752,13 +752,12 @@ namespace Velneto.DocumentImaging.Wizard
                 if (IniError3 == null) IniError3 = "";
 
                 // The format may use {0} to {2} for the arguments and {3} to {6} for the Abort,
-                // Retry, Ignore and Cancel button captions with mnemonics removed. Abort drops
-                // every "&", while the others only drop " & ".
+                // Retry, Ignore and Cancel button captions with every "&" removed.
                 Text = string.Format(format, IniError1, IniError2, IniError3,
                                             GetStringApp("ButtonAbort").Replace("&", ""),
-                                            GetStringApp("ButtonRetry").Replace(" & ", ""),
-                                            GetStringApp("ButtonIgnore").Replace(" & ", ""),
-                                            GetStringApp("ButtonCancel").Replace(" & ", ""));
+                                            GetStringApp("ButtonRetry").Replace("&", ""),
+                                            GetStringApp("ButtonIgnore").Replace("&", ""),
+                                            GetStringApp("ButtonCancel").Replace("&", ""));
                 Code = code;
             }
             #endregion CONSTRUCTOR
