@@ -60,7 +60,9 @@ public class FormsTests
     [Fact]
     public void DisabledTextIsPaintedWithoutTheMnemonic()
     {
-        Assert.Equal(Paint(new Label { Text = "&Scan", UseMnemonic = false }), Paint(new Label { Text = "&&Scan" }));
+        string label = Paint(new Label { Text = "&&Scan" });
+        Assert.Contains("ffff0000", label);
+        Assert.Equal(Paint(new Label { Text = "&Scan", UseMnemonic = false }), label);
         Assert.Contains("ffff0000", Paint(new Button { Text = "&Scan" }));
     }
 

@@ -125,6 +125,7 @@ public class SettingsTests
             ReadXml(Settings.Given);
             Assert.Equal("Hardware,TestScan", string.Join(",", RemovedSections));
             Assert.StartsWith("© 2027 Velneto", MainScreenText.Text);
+            Assert.False(IsServer());
         });
     }
 
@@ -132,7 +133,7 @@ public class SettingsTests
     public void BadValuesKeepDefaultsAndAnUnknownTypeIsAnError()
     {
         string file = Settings.Write(@"<setupwizard><info hardwarewait='soon' type='7'/><hardware usb='1' pairingid='2' default='wifi'/>
-            <mainscreentext text='' fontsize='big' offsetleft='x' alignment='Middle' version=''/></setupwizard>");
+            <mainscreentext text='' fontsize='big' forecolor='NoSuchColour' offsetleft='x' alignment='Middle' version=''/></setupwizard>");
         Settings.Isolated(file, () =>
         {
             ReadXml(Settings.Given);
@@ -143,6 +144,7 @@ public class SettingsTests
             Assert.Equal(ConnectionType.Usb, SettingConnection);
             Assert.Equal("", MainScreenText.Text);
             Assert.Equal(10f, MainScreenText.FontSize);
+            Assert.Equal(0, MainScreenText.ForeColor.ToArgb());
             Assert.Equal(28, MainScreenText.OffsetLeft);
             Assert.Equal(ContentAlignment.BottomLeft, MainScreenText.Alignment);
         });
