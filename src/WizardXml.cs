@@ -18,6 +18,8 @@ namespace Velneto.DocumentImaging.Wizard
             Model,
         }
 
+        private const string _root = "setupwizard";
+
         private static readonly string[] _modelTags = { "number", "name", "link", "swkey", "map", "usb", "pairingid" };
 
         /// <summary>
@@ -26,7 +28,7 @@ namespace Velneto.DocumentImaging.Wizard
         /// </summary>
         public static List<string> ReadAttributes(string file, string element, string[] tags, bool noFileOk)
         {
-            XElement node = Load(file, noFileOk, "setupwizard")?.Element(element);
+            XElement node = Load(file, noFileOk, _root)?.Element(element);
             if (node == null)
                 return null;
             return tags.Select(tag => (string)node.Attribute(tag)).ToList();
@@ -35,7 +37,7 @@ namespace Velneto.DocumentImaging.Wizard
         /// <summary>
         /// One list per child element of the section; empty when the section is absent.
         /// </summary>
-        public static List<List<string>> ReadSection(string file, string section, WizardXmlType type, bool noFileOk, string root = "setupwizard")
+        public static List<List<string>> ReadSection(string file, string section, WizardXmlType type, bool noFileOk, string root = _root)
         {
             List<List<string>> items = new List<List<string>>();
             XElement node = Load(file, noFileOk, root)?.Element(section);
@@ -64,7 +66,7 @@ namespace Velneto.DocumentImaging.Wizard
         /// </summary>
         public static List<string> ReadValues(string file, string child, string section, bool noFileOk)
         {
-            XElement node = Load(file, noFileOk, "setupwizard")?.Element(section)?.Element(child);
+            XElement node = Load(file, noFileOk, _root)?.Element(section)?.Element(child);
             if (node == null)
                 return new List<string>();
             return node.Elements().Select(value => value.Value).ToList();
@@ -72,7 +74,7 @@ namespace Velneto.DocumentImaging.Wizard
 
         public static bool SectionExist(string file, string section, bool noFileOk)
         {
-            return Load(file, noFileOk, "setupwizard")?.Element(section) != null;
+            return Load(file, noFileOk, _root)?.Element(section) != null;
         }
 
         /// <summary>
