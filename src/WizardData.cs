@@ -1693,11 +1693,11 @@ namespace Velneto.DocumentImaging.Wizard
 
                     // The private collection gets the same memory block as the GDI call above, so
                     // Font objects built from _pfc.Families[0] use the embedded face instead of a
-                    // system font.
+                    // system font. The collection reads the block for as long as it lives, so the
+                    // block is kept and never freed.
                     _pfc.AddMemoryFont(ptrData, dataLength);
 
                     fontdata = null;
-                    Marshal.FreeHGlobal(ptrData);
                     ptrData = IntPtr.Zero;
 
                     for (int i = 0; i < _fontSizes.Count; i++)
@@ -1711,8 +1711,9 @@ namespace Velneto.DocumentImaging.Wizard
             }
             catch
             {
-                // Any failure frees the unmanaged block and drops the collection, and the caller
-                // then falls back to the system default font for every size.
+                // Any failure frees the unmanaged block not yet given to the collection and drops
+                // the collection, and the caller then falls back to the system default font for
+                // every size.
                 if (ptrData != IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(ptrData);
