@@ -120,6 +120,7 @@ namespace Velneto.DocumentImaging.Wizard
                 if (!proc.Start())
                 {
                     OsLog.WriteMessage("   could not start helper");
+                    proc.Dispose();
                     try
                     {
                         File.Delete(inFile);
@@ -138,6 +139,7 @@ namespace Velneto.DocumentImaging.Wizard
             catch (Exception ex)
             {
                 OsLog.WriteMessage("   exception starting helper " + ex.Message);
+                proc.Dispose();
                 try
                 {
                     File.Delete(inFile);
@@ -155,6 +157,7 @@ namespace Velneto.DocumentImaging.Wizard
 
             // read the file when it returns
             proc.WaitForExit();
+            proc.Dispose();
 
             // remove the input file
             try
