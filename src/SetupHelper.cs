@@ -50,14 +50,14 @@ namespace Velneto.DocumentImaging.Wizard
             OsLog.WriteDebugMessage("SetupHelperInit");
 
             // make sure the helper app is there
-            String ioString = OsFile.PathBase(Helper.RootDirectory, true);
-            ioString = OsFile.PathAppend(ioString, "helper.exe");
-            if (!File.Exists(ioString))
+            String helperPath = OsFile.PathBase(Helper.RootDirectory, true);
+            helperPath = OsFile.PathAppend(helperPath, "helper.exe");
+            if (!File.Exists(helperPath))
             {
                 // for testing
-                ioString = OsFile.PathSet(Helper.RootDirectory);
-                ioString = OsFile.PathAppend(ioString, "helper.exe");
-                if (!File.Exists(ioString))
+                helperPath = OsFile.PathSet(Helper.RootDirectory);
+                helperPath = OsFile.PathAppend(helperPath, "helper.exe");
+                if (!File.Exists(helperPath))
                 {
                     OsLog.WriteMessage("   missing helper.exe");
                     return new WizardData.WizardError(
@@ -69,7 +69,7 @@ namespace Velneto.DocumentImaging.Wizard
 
             // prepare the command file
             String outFile;
-            String outFileD;
+            String inFileCopy;
             String inFile = null;
             try
             {
@@ -78,7 +78,7 @@ namespace Velneto.DocumentImaging.Wizard
 
                 inFile = Path.GetTempPath();
                 inFile = OsFile.PathAppend(inFile, "helperinput.xml");
-                outFileD = OsCfg.GetLogFile("helperinput.xml", true);
+                inFileCopy = OsCfg.GetLogFile("helperinput.xml", true);
                 using (StreamWriter xml = new StreamWriter(File.Open(inFile,
                     FileMode.Create), Encoding.UTF8))
                 {
@@ -95,7 +95,7 @@ namespace Velneto.DocumentImaging.Wizard
                 // This copy of the input into the log folder is kept for diagnosis only. It is
                 // tried up to 5 times, 100 ms apart (at most about half a second), and a final
                 // failure is ignored.
-                for (int i = 0; (i < 5) && (!OsFile.Copy(inFile, outFileD, false)); i++)
+                for (int i = 0; (i < 5) && (!OsFile.Copy(inFile, inFileCopy, false)); i++)
                     Thread.Sleep(100);
             }
             catch (Exception ex)
@@ -112,7 +112,7 @@ namespace Velneto.DocumentImaging.Wizard
             // Only the bare file name is passed, not the temp path the input was written to, and
             // no working directory is set here.
             proc.StartInfo = new ProcessStartInfo(
-                ioString, @"-t ""helperinput.xml""");
+                helperPath, @"-t ""helperinput.xml""");
             try
             {
                 // Start returns false when no new process was started. The input file is then
@@ -294,9 +294,9 @@ namespace Velneto.DocumentImaging.Wizard
             }
 
             // not found, hmmmm, try the root data directory
-            String ioString = OsFile.PathAppend(Helper.DataDirectory, file);
-            if (File.Exists(ioString))
-                return ioString;
+            String rootPath = OsFile.PathAppend(Helper.DataDirectory, file);
+            if (File.Exists(rootPath))
+                return rootPath;
 
             // should always find one
             if (skipError)
