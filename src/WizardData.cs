@@ -198,7 +198,6 @@ namespace Velneto.DocumentImaging.Wizard
         public static void ReadXml(string setupWizardXml, bool noFileOk = false)
         {
             List<string> values;
-            string temp = "";
             string usb = "";
             string wifi = "";
             string ether = "";
@@ -253,8 +252,7 @@ namespace Velneto.DocumentImaging.Wizard
                 if (!string.IsNullOrEmpty(values[6]))
                     DefaultModel = values[6];
 
-                temp = values[7];
-                switch (temp)
+                switch (values[7])
                 {
                     case null:
                     case "":
@@ -430,14 +428,12 @@ namespace Velneto.DocumentImaging.Wizard
 
             if (Type == InstallType.GenericApp)
             {
-                List<List<string>> sectionValues = new List<List<string>>();
-                sectionValues = WizardXml.ReadSection(setupWizardXml, "genapp", WizardXml.WizardXmlType.Normal, noFileOk);
+                List<List<string>> sectionValues = WizardXml.ReadSection(setupWizardXml, "genapp", WizardXml.WizardXmlType.Normal, noFileOk);
                 foreach (List<string> item in sectionValues)
                 {
                     // Each item is a name/value pair. Unknown names are skipped, and a repeated
                     // name keeps the last value.
-                    temp = item[0];
-                    switch (temp)
+                    switch (item[0])
                     {
                         case "prgname":
                             AppPrgName = item[1];
@@ -1064,7 +1060,6 @@ namespace Velneto.DocumentImaging.Wizard
 
             List<string> values;
 
-            values = new List<string>();
             // Section names are matched without regard to case. Bad names are logged and skipped,
             // and duplicates are added only once.
             values = WizardXml.ReadValues(setupWizardXml, _removeSection, _installSection, noFileOk);
@@ -1168,7 +1163,7 @@ namespace Velneto.DocumentImaging.Wizard
 
         private static void ReadModels(string setupWizardXml, bool noFileOk = false)
         {
-            List<List<string>> sections = new List<List<string>>();
+            List<List<string>> sections;
 
             if (_initializedModels == true)
                 return;
