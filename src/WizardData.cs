@@ -142,7 +142,7 @@ namespace Velneto.DocumentImaging.Wizard
 
         public static Bitmap GetBitmapWizard(string name)
         {
-            return (Bitmap)Velneto.DocumentImaging.Wizard.Properties.Resources.ResourceManager.GetObject(name);
+            return (Bitmap)Properties.Resources.ResourceManager.GetObject(name);
         }
 
         public static string GetStringApp(string name)
